@@ -730,7 +730,7 @@ namespace OneBar_2
                     }
                     catch (Exception)
                     {
-                        ControlStartupErrorMessage c = new ControlStartupErrorMessage(new FileInfo(CompPath).Name);
+                        ControlStartupErrorMessage c = new ControlStartupErrorMessage(new FileInfo(ComponentFile).Name);
                         c.ShowDialog();
                     }
                 }
@@ -815,7 +815,7 @@ namespace OneBar_2
                     }
                     catch (Exception)
                     {
-                        GadgetStartupErrorMessage e = new GadgetStartupErrorMessage(new FileInfo(GadgetPath).Name);
+                        GadgetStartupErrorMessage e = new GadgetStartupErrorMessage(new FileInfo(GadgetFile).Name);
                         e.ShowDialog();
                     }
                 }
