@@ -1,4 +1,5 @@
 using System;
+using System.Collections.ObjectModel;
 using System.Drawing;
 using System.Windows.Forms;
 
@@ -6,6 +7,9 @@ namespace OneBar_2.GUI
 {
     public class GadgetSidebar : Form
     {
+        // the gadgets on the strip, top to bottom
+        public Collection<Form> Gadgets = new Collection<Form>();
+
         public GadgetSidebar()
         {
             InitializeComponent();

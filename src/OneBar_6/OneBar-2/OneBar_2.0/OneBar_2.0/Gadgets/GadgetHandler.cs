@@ -57,29 +57,28 @@ namespace OneBar_2.Gadgets
 
         public void EnableSidebar()
         {
-            if (State == GadgetState.Hidden || AssignedGadget.Owner != null)
+            if (State == GadgetState.Hidden || Sidebar.Gadgets.Contains(AssignedGadget))
             {
                 return;
             }
 
             int Top = Sidebar.Top;
-            foreach (Form f in Sidebar.OwnedForms)
+            foreach (Form f in Sidebar.Gadgets)
             {
-                if (f.Visible)
-                {
-                    Top = Math.Max(Top, f.Bottom);
-                }
+                Top = Math.Max(Top, f.Bottom);
             }
             SidebarlessLocation = AssignedGadget.Location;
-            AssignedGadget.Owner = Sidebar;
+            Sidebar.Gadgets.Add(AssignedGadget);
+            AssignedGadget.TopMost = true;
             AssignedGadget.Location = new Point(Sidebar.Left, Top);
+            AssignedGadget.BringToFront();
         }
 
         public void DisableSidebar()
         {
-            if (AssignedGadget.Owner != null)
+            if (Sidebar != null && Sidebar.Gadgets.Remove(AssignedGadget))
             {
-                AssignedGadget.Owner = null;
+                AssignedGadget.TopMost = false;
                 AssignedGadget.Location = SidebarlessLocation;
             }
         }
