@@ -552,10 +552,10 @@ namespace OneBar_2
         private void SaveMainSettings()
         {
             StreamWriter sw = new StreamWriter(Application.StartupPath + "\\Config\\OneBar_Main.ini");
-            sw.WriteLine(BackColor.ToArgb().ToString().ToCharArray());
-            sw.WriteLine(Convert.ToInt16(EnableFade).ToString().ToCharArray());
-            sw.WriteLine(Convert.ToInt16(sidebar != null).ToString().ToCharArray());
-            sw.WriteLine(Convert.ToInt16(DisableSpeechChecks).ToString().ToCharArray());
+            sw.WriteLine(BackColor.ToArgb().ToString());
+            sw.WriteLine(Convert.ToInt16(EnableFade).ToString());
+            sw.WriteLine(Convert.ToInt16(sidebar != null).ToString());
+            sw.WriteLine(Convert.ToInt16(DisableSpeechChecks).ToString());
 
             sw.Close();
             sw.Dispose();
