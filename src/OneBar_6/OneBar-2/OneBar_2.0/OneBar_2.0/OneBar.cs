@@ -740,7 +740,7 @@ namespace OneBar_2
         private void InitializeComponents()
         {
             int panelWidth = 0;
-            int v = 0;
+            int rightOffset = 0;
             foreach (Control c in Components)
             {
                 panelWidth += (c.Width + 2);
@@ -749,9 +749,9 @@ namespace OneBar_2
             
             foreach (Control c in Components)
             {
-                v += c.Width;
-                c.Left = ComponentsPanel.Width - v;
-                v += 2;
+                rightOffset += c.Width;
+                c.Left = ComponentsPanel.Width - rightOffset;
+                rightOffset += 2;
                 c.Height = Height;
                 c.BackColor = Color.Transparent;
                 ComponentsPanel.Controls.Add(c);
